@@ -1,0 +1,203 @@
+using UnityEngine;
+using MLAgents;
+
+/// <summary>
+/// Agent that sees raw positions and velocities and learns to reach its own ball.
+/// </summary>
+public class PlayerScriptL1 : Agent {
+
+    private DodgeBallAcademyL1 m_MyAcademy;
+
+    public Rigidbody m_AgentRb;
+
+    public GameObject teamBall;
+
+    private float timeStep;
+
+    private Rigidbody teamBallRb;
+
+    private RayPerception rayPer;
+
+    public enum Team {
+        Red,
+        Blue
+    }
+
+    private Vector3 previousPosition;
+    private float previousDistanceAway;
+    private int nRayCasts;
+    private float[] rayAngles;
+    /// <summary>
+    /// Unused by this agent's observations, which are positional.
+    /// </summary>
+    private string[] detectableObjects = new string[] { "ball", "oppBall", "wall", "blueAgent"};
+
+    void Start () {
+        Monitor.SetActive (true);
+        timeStep = 0;
+        nRayCasts = 36;
+        rayAngles = new float[nRayCasts];
+
+        for (int a = 0; a < nRayCasts; a++) {
+            rayAngles[a] = 10f * a;
+        }
+
+        //find required components inside agent
+        rayPer = GetComponent<RayPerception> ();
+        m_AgentRb = GetComponent<Rigidbody> ();
+
+        //needed to track down academy
+        m_MyAcademy = FindObjectOfType<DodgeBallAcademyL1> ();
+
+        // Only one agent is held by the academy. If several agents start, the last Start call
+        // wins.
+        m_MyAcademy.trainScript = this;
+
+        teamBallRb = teamBall.GetComponent<Rigidbody> ();
+
+        previousPosition = m_AgentRb.transform.position;
+        // Seeds the distance baseline so the first shaping step compares against a real distance.
+        previousDistanceAway = Vector3.Distance (teamBallRb.transform.position, previousPosition);
+    }
+
+    public override void AgentReset () {
+        timeStep = 0;
+        m_AgentRb.velocity = Vector3.zero;
+        m_AgentRb.angularVelocity = Vector3.zero;
+        // Integer Random.Range leaves out the max: whole x and z from -10 to 9.
+        transform.position = new Vector3 (Random.Range (-10, 10),
+            0.5f, Random.Range (-10, 10));
+        teamBallRb.velocity = Vector3.zero;
+        teamBallRb.angularVelocity = Vector3.zero;
+        teamBall.transform.position =
+            new Vector3 (Random.Range (-10, 10),
+            0.5f, Random.Range (-10, 10));
+
+        // The baseline is rebuilt after teleporting so the respawn jump is not scored as movement.
+        previousPosition = m_AgentRb.transform.position;
+        previousDistanceAway = Vector3.Distance (teamBallRb.transform.position, previousPosition);
+    }
+
+    public override void CollectObservations () {
+        // Observation size is 3 + 4 (quaternion) + 2 + 3 + 2 = 14 floats, and it must match the
+        // trained model.
+        AddVectorObs (m_AgentRb.transform.position);
+        AddVectorObs (m_AgentRb.transform.rotation);
+
+        AddVectorObs (m_AgentRb.velocity.x);
+        AddVectorObs (m_AgentRb.velocity.z);
+
+        AddVectorObs (teamBallRb.position);
+
+        AddVectorObs (teamBallRb.velocity.x);
+        AddVectorObs (teamBallRb.velocity.z);
+    }//end collect observations
+
+    /// <summary>
+    /// Net per call: closer gives +0.01, farther gives -0.03, and an unchanged distance gives
+    /// -0.01.
+    /// </summary>
+    public void rewardTimeStep () {
+        float distOfAgentToBall = Vector3.Distance (m_AgentRb.position, teamBallRb.position); //get distance between
+        if (distOfAgentToBall < previousDistanceAway) { //we're getting close!
+            AddReward (0.02f);
+        } else if (distOfAgentToBall > previousDistanceAway) { //going the wrong way
+            AddReward (-0.02f);
+        }
+        AddReward (-0.01f);
+
+        previousPosition = m_AgentRb.position; //reset for next time
+        previousDistanceAway = distOfAgentToBall;
+    }//end reward function
+
+    float min (float a, float b) {
+
+        if (a < b) {
+            return a;
+        }
+
+        return b;
+    }
+
+    public void lostMatch () {
+        AddReward (-5.0f);
+        Done ();
+    }
+
+    public void wonMatch () {
+        AddReward (5.0f);
+        Done ();
+    }
+
+    public void MoveAgent (float[] act) {
+
+        //apply stalling reward
+        rewardTimeStep ();
+
+        Vector3 dirToGo = Vector3.zero;
+        Vector3 rotateDir = Vector3.zero;
+
+        // Flooring maps 1.9 to 1. Values outside 1 to 6 leave the agent still.
+        int action = Mathf.FloorToInt (act[0]);
+
+        switch (action) {
+            case 1:
+                dirToGo = transform.forward * 1f;
+                break;
+            case 2:
+                dirToGo = transform.forward * -1f;
+                break;
+            case 3:
+                rotateDir = transform.up * 1f;
+                break;
+            case 4:
+                rotateDir = transform.up * -1f;
+                break;
+            case 5:
+                dirToGo = transform.right * -0.75f;
+                break;
+            case 6:
+                dirToGo = transform.right * 0.75f;
+                break;
+        }//end switch
+        // Turn angle is fixedDeltaTime × 200 degrees. At 0.02 s that is 4 degrees per step.
+        transform.Rotate (rotateDir, Time.fixedDeltaTime * 200f);
+        // VelocityChange ignores mass and adds 3 units/s forward or back, or 2.25 units/s
+        // sideways.
+        m_AgentRb.AddForce (dirToGo * 3f,
+            ForceMode.VelocityChange);
+
+        timeStep++; //update actions taken
+
+        //tell console what's happening
+        Monitor.Log ("Time Step", timeStep.ToString ());
+        Monitor.Log ("Step Reward", GetReward ().ToString ());
+        Monitor.Log ("Cumulative Reward", GetCumulativeReward ().ToString ());
+
+    }//end move agent
+
+    public override void AgentAction (float[] vectorAction, string textAction) {
+        MoveAgent (vectorAction);
+    }
+
+    //Move Agent with key presses
+    public override float[] Heuristic () {
+
+        // D is checked first, so it wins over other keys. Strafe actions 5 and 6 have no key.
+        if (Input.GetKey (KeyCode.D)) {
+            return new float[] { 3 };
+        }
+        if (Input.GetKey (KeyCode.W)) {
+            return new float[] { 1 };
+        }
+        if (Input.GetKey (KeyCode.A)) {
+            return new float[] { 4 };
+        }
+        if (Input.GetKey (KeyCode.S)) {
+            return new float[] { 2 };
+        }
+
+        return new float[] { 0 };
+    }
+
+}
