@@ -97,6 +97,8 @@ public class LevelTests {
         Assert.Equal (1f, obs[0 * 6 + 4]);
         Step (level, 0);
         Assert.Equal (-0.01f, level.agent.GetReward (), 4);
+        level.agent.AgentAction (new float[] { 0 }, "");
+        Assert.Equal (-0.01f, level.agent.GetReward (), 4);
         Assert.Equal (-5.03f, RunToContact (level, 2, -0.03f), 4);
     }
 
