@@ -74,13 +74,13 @@ public class PlayerScriptL2 : Agent {
         // Integer Random.Range leaves out the max: whole x and z from -10 to 9.
         transform.position = new Vector3 (Random.Range (-10, 10),
             0.5f, Random.Range (-10, 10));
-        // The agent faces its ball before the ball moves, so it is aimed at the ball's old spot.
-        transform.LookAt (teamBallRb.transform);
         teamBallRb.velocity = Vector3.zero;
         teamBallRb.angularVelocity = Vector3.zero;
         teamBall.transform.position =
             new Vector3 (Random.Range (-10, 10),
             0.5f, Random.Range (-10, 10));
+        // The agent faces its ball where the ball now stands.
+        transform.LookAt (teamBallRb.transform);
 
         opposingBallRb.angularVelocity = Vector3.zero;
         opposingBallRb.velocity = Vector3.zero;

@@ -52,6 +52,14 @@ public class LevelTests {
         }
     }
 
+    // The agent's facing points at its ball on the ground plane.
+    static void AssertFacesTeamBall (Level level) {
+        Vector3 d = level.teamBall.transform.position - level.agent.transform.position;
+        Vector3 f = level.agent.transform.forward;
+        Assert.Equal (0f, f.x * d.z - f.z * d.x, 3);
+        Assert.True (f.x * d.x + f.z * d.z >= 0f);
+    }
+
     static void AssertNear (Vector3 expected, Vector3 actual) {
         Assert.True (Vector3.Distance (expected, actual) < 1e-4f, expected + " != " + actual);
     }
@@ -85,6 +93,7 @@ public class LevelTests {
     [Fact]
     public void L2SeesByRaysIsShapedByTheAcademyAndLosesAtTheOpposingBall () {
         Level level = Spawn ("L2");
+        AssertFacesTeamBall (level);
         Place (level, level.teamBall, 3f);
         Place (level, level.opposingBall, -3f);
         Step (level, 0);
@@ -105,15 +114,18 @@ public class LevelTests {
     [Fact]
     public void L2smallWinsAtTheBallAndRespawnsInItsArena () {
         Level level = Spawn ("L2small");
+        AssertFacesTeamBall (level);
         Place (level, level.teamBall, 3f);
         Place (level, level.opposingBall, -3f);
         Assert.Equal (5.01f, RunToContact (level, 1, 0.01f), 4);
         AssertRespawn (level, -5, 5);
+        AssertFacesTeamBall (level);
     }
 
     [Fact]
     public void L3CountsBothShapingCallsAndWinsAtTheOpposingTeam () {
         Level level = Spawn ("L3");
+        AssertFacesTeamBall (level);
         Place (level, level.teamBall, 20f);
         Place (level, level.opposingTeam, 4f);
         Place (level, level.opposingBall, -3f);
