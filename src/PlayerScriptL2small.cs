@@ -96,11 +96,10 @@ public class PlayerScriptL2small : Agent {
     public override void CollectObservations () {
 
         float rayDistance = 2000f;
-        string[] detectables = detectableObjects;
 
-        // The observation length follows rayAngles and the detectables. Changing either changes
-        // the model's input size.
-        AddVectorObs (rayPer.Perceive (rayDistance, rayAngles, detectables, 0f, 0f));
+        // The observation length follows rayAngles and detectableObjects. Changing either
+        // changes the model's input size.
+        AddVectorObs (rayPer.Perceive (rayDistance, rayAngles, detectableObjects, 0f, 0f));
 
     }//end collect observations
 
