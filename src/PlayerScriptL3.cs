@@ -102,9 +102,6 @@ public class PlayerScriptL3 : Agent {
 	public override void CollectObservations () {
 
         float rayDistance = 2000f;
-        // This local array shadows the field of the same name.
-        string[] detectableObjects = {"ball", "oppBall", "wall", "blueAgent"};
-
         // Ray observations feed the policy, and their length follows rayAngles and
         // detectableObjects. Changing either changes the model's input size.
         AddVectorObs (rayPer.Perceive (rayDistance, rayAngles, detectableObjects, 0f, 0f));
